@@ -160,8 +160,21 @@ namespace MSFileReaderLib
 
 
 	/// <summary>
-	/// The base list names IXRawfile2, which is not declared in this file but must resolve for this
-	/// to compile. Redeclaring members with "new" and the same DispId keeps the members reachable
+	/// Sits between IXRawfile and IXRawfile3 in the base lists. Nothing calls a member through it,
+	/// so it declares none.
+	/// </summary>
+	[
+	ComImport, 
+	TypeIdentifier,
+	Guid("55A25FF7-F437-471F-909A-D7F2B5930805")
+	]
+	public interface IXRawfile2 : IXRawfile
+	{
+	}
+
+
+	/// <summary>
+	/// Redeclaring members with "new" and the same DispId keeps the members reachable
 	/// through this interface while the late-bound call still hits the same entry.
 	/// </summary>
 	[
