@@ -485,7 +485,7 @@ namespace RawMeat2
 
 
             // Each ScanStatistics gets its tune-file ion-time limit, which the Saturation
-            // properties are presumably compared against.
+            // properties are compared against.
             ssFTMSFull = new ScanStatistics(0, k20);
             ssFTMSMsn = new ScanStatistics(0, k22);
             ssITMSFull = new ScanStatistics(0, k17);
