@@ -73,8 +73,8 @@ namespace Tests
             Assert.Equal(new object[] { 1, 1.0, 15000.0, 2.5, 8000.0, 20.0, 0, 1, 445.12 }, raf.FullScanTable.Rows[0].ItemArray);
             Assert.Equal(new object[] { 4, 1.3, 4500.0, 2.8, 4000.0, 100.0, 2, 0, -1.0 }, raf.FullScanTable.Rows[1].ItemArray);
             // Scan, Time, TIC, Spray, LogPrecursor, FillTime, Charge, Basepeak, MZ
-            Assert.Equal(new object[] { 2, 1.1, 1200.0, 2.6, Math.Log10(8000), 100.0, 2, 900, 500.25 }, raf.MS2ScanTable.Rows[0].ItemArray);
-            Assert.Equal(new object[] { 3, 1.2, 100.0, 2.7, Math.Log10(2000), 50.0, 10, 100, 600.5 }, raf.MS2ScanTable.Rows[1].ItemArray);
+            Assert.Equal(new object[] { 2, 1.1, 1200.0, 2.6, Math.Log10(8000), 100.0, 2, 900.0, 500.25 }, raf.MS2ScanTable.Rows[0].ItemArray);
+            Assert.Equal(new object[] { 3, 1.2, 100.0, 2.7, Math.Log10(2000), 50.0, 10, 100.0, 600.5 }, raf.MS2ScanTable.Rows[1].ItemArray);
             Assert.Equal(Math.Log10(4000), raf.MS2ScanTable.Rows[7]["LogPrecursor"]);
 
             Assert.Equal(new[] { 1.0, 8000, 1.3, 4000 }, raf.MS1Chromatogram.SelectMany(p => new[] { p.k, p.v }));
@@ -85,15 +85,17 @@ namespace Tests
             Assert.Equal(8, raf.PrecursorIntensity.Count);
             Assert.Equal(new[] { 2.0 }, raf.TopNSpacingValues);
 
-            // Once an FTMS scan is seen, every injection time counts as FTMS; the limits are 100.
+            // Each injection time counts for its own scan's analyzer: the FTMS full scans and the
+            // ion-trap MS2 scans; the limits are 100.
             Assert.Equal("[20 <--> 100] 60.000 +/- 40.000", raf.MS1FTMSInjection);
-            Assert.Equal("[10 <--> 100] 26.250 +/- 30.797", raf.MSnFTMSInjection);
-            Assert.Equal(new[] { 1, 1 }, new[] { raf.MS1FTMSSaturation, raf.MSnFTMSSaturation });
-            Assert.Equal(6, raf.MSnFTMSHisto.Counts[2]);
-            Assert.Equal(1, raf.MSnFTMSHisto.Counts[10]);
-            Assert.Equal(1, raf.MSnFTMSHisto.Counts[Histogram.BINS - 1]);
-            Assert.Equal(8, raf.MSnFTMSHisto.Counts.Sum());
+            Assert.Equal("[10 <--> 100] 26.250 +/- 30.797", raf.MSnITMSInjection);
+            Assert.Equal(new[] { 1, 1 }, new[] { raf.MS1FTMSSaturation, raf.MSnITMSSaturation });
+            Assert.Equal(6, raf.MSnITMSHisto.Counts[2]);
+            Assert.Equal(1, raf.MSnITMSHisto.Counts[10]);
+            Assert.Equal(1, raf.MSnITMSHisto.Counts[Histogram.BINS - 1]);
+            Assert.Equal(8, raf.MSnITMSHisto.Counts.Sum());
             Assert.Equal("NONE", raf.MS1ITMSInjection);
+            Assert.Equal("NONE", raf.MSnFTMSInjection);
         }
 
         [Fact]

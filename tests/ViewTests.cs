@@ -111,6 +111,18 @@ namespace Tests
                     Assert.Equal(new[] { chrom.PrimaryXAxis.Range.Min, chrom.PrimaryXAxis.Range.Max }, new[] { plot.PrimaryXAxis.Range.Min, plot.PrimaryXAxis.Range.Max });
                     Assert.Equal("e3", plot.PrimaryYAxis.Format);
                 }
+
+                // Running Process again refills the menu; text that is no measure (typed) leaves
+                // the plot empty.
+                view.Process();
+                Assert.Equal("MS1 Spray", menu.Text);
+                menu.Text = "MS1 T";
+                Assert.Empty(plot.Series);
+
+                // A file whose table lacks the measure is left out, and the files after it stay.
+                RawMeatForm.RAFs[0].FullScanTable.Columns.Remove("TIC");
+                menu.Text = "MS1 TIC";
+                Assert.Equal(RawMeatForm.RAFs[1].FullScanTable.Rows.Count, plot.Series.Single().Points.Count);
             }
         }
 

@@ -195,8 +195,13 @@ namespace RawMeat2
             chartControlPlot.Series.ResetCache();
 
             string axis = toolStripComboBoxEx1.Text;
-            // The combo text must be one of the m_menu keys; any other text throws here, outside
-            // the try.
+            // Text that is no menu key (typed into the combo, or left blank) leaves the plot
+            // empty.
+            if (!m_menu.ContainsKey(axis))
+            {
+                chartControlPlot.ResumeLayout();
+                return;
+            }
             int source = m_menu[axis].Source;
             
             int i = 0;//color
@@ -227,7 +232,7 @@ namespace RawMeat2
                     int index_y = dt.Columns.IndexOf(column);
                     //does not have that scan table column
                     if (index_y < 0)
-                        break;
+                        continue;
                     // A table without a Time column gives -1 here, the row lookup below throws,
                     // and the catch leaves that file out.
                     int index_x = dt.Columns.IndexOf("Time");
@@ -357,6 +362,7 @@ namespace RawMeat2
 
         bool m_help = false;
         ChartControl m_moused = null;
+        Image m_copied = null;
 
         private void OnZoom(object sender, EventArgs e)
         {
@@ -408,6 +414,12 @@ namespace RawMeat2
                     chartControlPlot.Draw(im);
 
                     Clipboard.SetImage(im);
+
+                    // The clipboard may read the image when it is pasted, so only the image it
+                    // held before is released.
+                    if (m_copied != null)
+                        m_copied.Dispose();
+                    m_copied = im;
 
                 }
                 catch

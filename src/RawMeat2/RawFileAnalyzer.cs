@@ -295,9 +295,7 @@ namespace RawMeat2
             MS2ScanTable.Columns.Add("LogPrecursor", typeof(double));
             MS2ScanTable.Columns.Add("FillTime", typeof(double));
             MS2ScanTable.Columns.Add("Charge", typeof(int));
-            // Basepeak is declared int, but the value assigned to it is a double from the scan
-            // header.
-            MS2ScanTable.Columns.Add("Basepeak", typeof(int));
+            MS2ScanTable.Columns.Add("Basepeak", typeof(double));
             MS2ScanTable.Columns.Add("MZ", typeof(double));
 
         }
@@ -528,8 +526,8 @@ namespace RawMeat2
 
                 string fupper = filter.ToUpper();
 
-                // isftms latches: once any FTMS filter has been seen, all later injection times go
-                // to the FTMS statistics, including those from ion-trap scans.
+                // isftms latches: once any FTMS filter has been seen, the file counts as FTMS. Each
+                // injection time goes to the statistics of its own scan's analyzer.
                 if (fupper.Contains("FTMS"))
                 {
                     isftms = true;
@@ -677,18 +675,18 @@ namespace RawMeat2
                             {
                                 double iti1 = Convert.ToDouble(values[ditidx]);
 
-                                if (isftms)
+                                if (fupper.Contains("FTMS"))
                                 {
                                     ssFTMSFull.add(iti1);
                                 }
-                                if (!isftms)
+                                if (!fupper.Contains("FTMS"))
                                 {
                                     ssITMSFull.add(iti1);
                                 }
 
-                                // If fticidx was never found, it is -1 and the values lookup
-                                // throws. The shared catch then skips FillTime for this scan.
-                                if ((instrname.ToUpper().Contains("ORBI")) && (values[fticidx].ToUpper().Contains("LOCK")))
+                                // A trailer without an FT analyzer message leaves fticidx at -1
+                                // and the scan is not a lock scan.
+                                if ((instrname.ToUpper().Contains("ORBI")) && (fticidx >= 0) && (values[fticidx].ToUpper().Contains("LOCK")))
                                 {
                                     islock = true;
                                 }
@@ -843,22 +841,19 @@ namespace RawMeat2
 
                         getLabelIndex(labels, "Injection Time", ref idxitinj);
 
-                        // This tests ditidx, which is set in the full-scan branch, rather than
-                        // idxitinj. So MS2 fill times are recorded only after a full scan has
-                        // found its own injection-time label.
-                        if ((ditidx > 0))
+                        if ((idxitinj > 0))
                         {
 
                             try
                             {
                                 double dtt = Convert.ToDouble(values[idxitinj]);
 
-                                if (isftms)
+                                if (fupper.Contains("FTMS"))
                                 {
                                     ssFTMSMsn.add(dtt);
                                 }
 
-                                if (!isftms)
+                                if (!fupper.Contains("FTMS"))
                                 {
                                     ssITMSMsn.add(dtt);
                                 }
