@@ -65,6 +65,8 @@ namespace Tests
 
             w = Opened(wrapper);
             Assert.True((bool)w.b_FlagFileIsOpen);
+            // The file has no second controller: the reader's answer comes back.
+            Assert.Equal(MSFileReader_XRawfile.ERROR_NOT_FOUND, (int)w.SetCurrentController(1, 1));
             double rt = 0;
             Assert.Equal(MSFileReader_XRawfile.ERROR_NOT_FOUND, (int)w.RTFromScanNum(4, ref rt));
             Assert.Equal(1, (int)w.Close());
@@ -175,6 +177,9 @@ namespace Tests
             Assert.Equal(new[] { 2, 1 }, segments);
             Assert.Equal(new[] { 135.0, 600 }, Column(ranges, "dLowMass"));
             Assert.Equal(new[] { 510.0, 1010 }, Column(ranges, "dHighMass"));
+            // A scan the file lacks returns no mass list and no segments.
+            scan = 4;
+            Assert.Equal(-1, (int)w.GetSegmentedScanFromSegmentData(ref scan, "", 0, 0, 0, false, ref width, ref list, ref flags, ref n, ref segments, ref nsegments, ref ranges));
 
             List<double> mass = new List<double>(), inty = new List<double>(), resolution = new List<double>(), baseline = new List<double>(), noise = new List<double>(), charge = new List<double>();
             List<byte> f1 = new List<byte>(), f2 = new List<byte>(), f3 = new List<byte>(), f4 = new List<byte>(), f5 = new List<byte>(), f6 = new List<byte>();
@@ -182,6 +187,10 @@ namespace Tests
             Assert.Equal(new[] { 445.12, 500.25, 600.5 }, mass);
             Assert.Equal(new double[] { 60000, 10, 20, 1 }, new[] { resolution[0], baseline[0], noise[0], charge[0] });
             Assert.Equal(new byte[] { 0, 0, 0 }, f1);
+            // A scan the file lacks has no label data.
+            Assert.Equal(-1, (int)w.GetLabelData2(4, ref n, ref mass, ref inty, ref resolution, ref baseline, ref noise, ref charge, ref f1, ref f2, ref f3, ref f4, ref f5, ref f6));
+            if (((object)w).GetType() == typeof(XDKDotNet.XRawDotNet))
+                Assert.Equal(-1, (int)w.GetLabelData(4, ref n, ref mass, ref inty, ref resolution, ref baseline, ref noise, ref charge, ref f1, ref f2, ref f3, ref f4, ref f5, ref f6));
         }
 
         [Theory, MemberData(nameof(Wrappers))]

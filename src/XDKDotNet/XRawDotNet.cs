@@ -46,12 +46,12 @@ namespace XDKDotNet
 		}
 
 		/// <summary>
-		/// Throws NullReferenceException when no call has failed yet, because m_eException stays
-		/// null until a catch block sets it.
+		/// Empty when no call has failed yet, because m_eException stays null until a catch block
+		/// sets it.
 		/// </summary>
 		public string GetException()
 		{
-			return m_eException.ToString();
+			return Convert.ToString(m_eException);
 		}
 
 		/// <summary>
@@ -77,8 +77,8 @@ namespace XDKDotNet
 				Log("Opening " + F.Name);
                 Xraw.Open(fullpath); Log("Opened");
 				}
-				// This is set as soon as Open returns without throwing, even when the IsError
-				// check below then reports an error code.
+				// This is set as soon as Open returns without throwing, and cleared again when the
+				// IsError check below reports an error code.
 				b_FlagFileIsOpen = true;
 			}
 			catch (System.Exception e1)
@@ -90,7 +90,7 @@ namespace XDKDotNet
 			// zero. Here the check is "> 0", while most methods use "!= 0".
 			int flagError = 0; int result = 1;
 			Xraw.IsError(ref flagError);
-			if (flagError > 0) {	Xraw.GetErrorCode(ref result);	}
+			if (flagError > 0) {	Xraw.GetErrorCode(ref result);	b_FlagFileIsOpen = false; }
 			return result;                               
 		}
 		public int Close() 
@@ -115,17 +115,13 @@ namespace XDKDotNet
 			}
 			return SUCCESS;
 		}
-		/// <summary>
-		/// Both parameters are ignored: the call always selects instrument type 0 and controller
-		/// number 1, whatever the caller passes.
-		/// </summary>
 		public int SetCurrentController(int nInstNum, int nControllerNum)
 		{
 			try 
 			{
 				lock (m_lock)
 				{
-                    Xraw.SetCurrentController(0, 1);
+                    Xraw.SetCurrentController(nInstNum, nControllerNum);
 					Log("SetCurrentController");
 				}
 			}
@@ -693,9 +689,8 @@ namespace XDKDotNet
             {
                 m_eException = e1; return FAIL;
             }
-            // This cast and the ones below are outside the try block. If the scan has no label
-            // data and the reader returns null, GetLength throws to the caller instead of
-            // returning FAIL.
+            // A scan without label data, or a failed call, leaves the label array null.
+            if (cLabels == null) { return FAIL; }
             double[,] _Labels = (double[,])cLabels; 
             byte[,] _Flags = (byte[,])cFlags;
             // nArrayLength is taken from the array's second dimension, not from a count the reader
@@ -760,9 +755,8 @@ namespace XDKDotNet
                 m_eException = e1;
                 return FAIL; 
             }
-            // No IsError check or size check comes before this. If the reader fails and leaves
-            // varMassList null, the cast succeeds as null and indexing it throws outside the try
-            // block.
+            // A failed call leaves the mass list null.
+            if (cvarMassList.varMassList == null) { return FAIL; }
             double[,] Scan = (double[,])cvarMassList.varMassList;
             for (Int64 i = 0; i < nArraySize; i++)
             {
@@ -1230,6 +1224,7 @@ namespace XDKDotNet
                 m_eException = e1; 
                 return FAIL;
             }
+            if (cLabels == null) { return FAIL; }
             double[,] _Labels = (double[,])cLabels; 
             byte[,] _Flags = (byte[,])cFlags;
             nArrayLength = _Labels.GetLength(1);

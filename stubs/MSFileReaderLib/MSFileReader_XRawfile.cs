@@ -1,8 +1,8 @@
 // STAND-IN for the vendor's raw-file reader component (the COM class MSFileReader_XRawfile),
 // a Windows COM server that can't be had here. It implements IXRawfile4 by reading a plain-text
 // stand-in of a raw file, whose format README.md describes; it does not read the vendor's binary
-// files. Inputs it does not use: the controller type and number (the format holds only the
-// mass-spectrometer data), the centroid flag and peak width (the format holds centroids), and the
+// files. The format holds one controller, the first mass spectrometer (type 0, number 1). Inputs it
+// does not use: the centroid flag and peak width (the format holds centroids), and the
 // chromatogram operator, second trace, second mass ranges, delay and smoothing.
 using System;
 using System.Collections.Generic;
@@ -305,7 +305,8 @@ namespace MSFileReaderLib
 
         public void SetCurrentController(int nControllerType, int nControllerNumber)
         {
-            Ok();
+            if (Ok() && (nControllerType != 0 || nControllerNumber != 1))
+                m_error = ERROR_NOT_FOUND;
         }
 
         public void GetNumSpectra(ref int pnNumberOfSpectra)

@@ -45,7 +45,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public string GetException()
         {
-            return this.m_eException.ToString();
+            return Convert.ToString(this.m_eException);
         }
 
         /// <summary>
@@ -85,6 +85,7 @@ namespace XDKDotNet.OT
             if (nIsError > 0)
             {
                 this.Xraw2.GetErrorCode(ref nErrorCode);
+                this.b_FlagFileIsOpen = false;
             }
 
             return nErrorCode;
@@ -122,7 +123,7 @@ namespace XDKDotNet.OT
             // Select the controller
             try
             {
-                this.Xraw2.SetCurrentController(0, 1);
+                this.Xraw2.SetCurrentController(nInstNum, nControllerNum);
             }
             catch (Exception eException)
             {
@@ -1374,6 +1375,12 @@ namespace XDKDotNet.OT
                 return FAIL;
             }
 
+            // no label data for the scan, or the call failed
+            if (cLabels == null)
+            {
+                return FAIL;
+            }
+
             // cast the labels to array parsable format
             double[,] dLabelMem = (double[,])cLabels;
 
@@ -1472,6 +1479,12 @@ namespace XDKDotNet.OT
                 // We had an exception. Store the exception in a
                 // separate variable
                 this.m_eException = eException;
+                return FAIL;
+            }
+
+            // the call failed and returned no mass list
+            if (cvarMassList.varMassList == null)
+            {
                 return FAIL;
             }
 
