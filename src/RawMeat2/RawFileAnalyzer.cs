@@ -356,12 +356,9 @@ namespace RawMeat2
         public void process()
         {
 
-            XDKDotNet.XRawDotNet rfw = null;
+            XDKDotNet.XRawDotNet rfw = new XDKDotNet.XRawDotNet();
 
-            rfw = new XDKDotNet.XRawDotNet();
-
-            int err = 0;
-            err = rfw.Open(rawfile);
+            int err = rfw.Open(rawfile);
 
             if (err < 0)
             {
@@ -383,12 +380,11 @@ namespace RawMeat2
 
             rfw.GetMaxIntensity(ref maxintensity);
 
-            object p1;
-            p1 = null;
+            object varfilters = null;
 
             int nfilt = 0;
-            rfw.GetFilters(ref p1, ref nfilt);
-            scanfilters = (string[])p1;
+            rfw.GetFilters(ref varfilters, ref nfilt);
+            scanfilters = (string[])varfilters;
 
             rfw.GetHighMass(ref mzhigh);
             rfw.GetLowMass(ref mzlow);
@@ -416,10 +412,8 @@ namespace RawMeat2
             rfw.GetInstSoftwareVersion(ref swversion);
             rfw.GetMassResolution(ref resolution);
 
-            object p2;
-            object p3;
-            p2 = null;
-            p3 = null;
+            object varlabels = null;
+            object varvalues = null;
 
             string[] labels = null;
             string[] values = null;
@@ -440,10 +434,10 @@ namespace RawMeat2
             // shows up on the window when you first open up
             // an orbitrap raw file.
 
-            double k17 = 100; //linear trap limit, ion trap
-            double k18 = 100; //linear trap limit, linear trap
-            double k20 = 100; //orbitrap ion target, orbitrap max ion time
-            double k22 = 100; //orbitrap ion target, ls maxion time
+            double limitITMSFull = 100; //linear trap limit, ion trap
+            double limitITMSMsn = 100; //linear trap limit, linear trap
+            double limitFTMSFull = 100; //orbitrap ion target, orbitrap max ion time
+            double limitFTMSMsn = 100; //orbitrap ion target, ls maxion time
             int ntune = 0;
             int tidx = 0;
 
@@ -463,16 +457,16 @@ namespace RawMeat2
                 try
                 {
 
-                    p2 = null;
-                    p3 = null;
+                    varlabels = null;
+                    varvalues = null;
 
-                    rfw.GetTuneData(tidx - 1, ref p2, ref p3, ref np);
-                    labels = (string[])p2;
-                    values = (string[])p3;
-                    k17 = Convert.ToDouble(values[34]);
-                    k18 = Convert.ToDouble(values[38]);
-                    k20 = Convert.ToDouble(values[40]);
-                    k22 = Convert.ToDouble(values[44]);
+                    rfw.GetTuneData(tidx - 1, ref varlabels, ref varvalues, ref np);
+                    labels = (string[])varlabels;
+                    values = (string[])varvalues;
+                    limitITMSFull = Convert.ToDouble(values[34]);
+                    limitITMSMsn = Convert.ToDouble(values[38]);
+                    limitFTMSFull = Convert.ToDouble(values[40]);
+                    limitFTMSMsn = Convert.ToDouble(values[44]);
 
                 }
                 catch (Exception ex1)
@@ -484,10 +478,10 @@ namespace RawMeat2
 
             // Each ScanStatistics gets its tune-file ion-time limit, which the Saturation
             // properties are compared against.
-            ssFTMSFull = new ScanStatistics(0, k20);
-            ssFTMSMsn = new ScanStatistics(0, k22);
-            ssITMSFull = new ScanStatistics(0, k17);
-            ssITMSMsn = new ScanStatistics(0, k18);
+            ssFTMSFull = new ScanStatistics(0, limitFTMSFull);
+            ssFTMSMsn = new ScanStatistics(0, limitFTMSMsn);
+            ssITMSFull = new ScanStatistics(0, limitITMSFull);
+            ssITMSMsn = new ScanStatistics(0, limitITMSMsn);
 
             errors = "";
 
@@ -509,7 +503,7 @@ namespace RawMeat2
 
             if (errlogentries > 100)
             {
-                errors += "!!! ERROR LIST TRUNCATED. More than " + 100 + " in the raw file.";
+                errors += "!!! ERROR LIST TRUNCATED. More than 100 in the raw file.";
             }
 
             double mstot = 0;
@@ -546,14 +540,13 @@ namespace RawMeat2
                 // both table rows still get a Spray value.
                 try
                 {
-                    double rt;
-                    rt = 0;
-                    p2 = null;
-                    p3 = null;
+                    double rt = 0;
+                    varlabels = null;
+                    varvalues = null;
 
-                    rfw.GetStatusLogForScanNum(scan, ref rt, ref p2, ref p3, ref np);
-                    labels = (string[])p2;
-                    values = (string[])p3;
+                    rfw.GetStatusLogForScanNum(scan, ref rt, ref varlabels, ref varvalues, ref np);
+                    labels = (string[])varlabels;
+                    values = (string[])varvalues;
 
                     if (labels != null)
                     {
@@ -608,56 +601,54 @@ namespace RawMeat2
                         }
                     }
 
-                    DataRow nrow;
-
-                    nrow = FullScanTable.NewRow();
+                    DataRow nrow = FullScanTable.NewRow();
 
                     nrow["Scan"] = scan;
 
                     fullmsscans++;
 
-                    int j1 = 0;
-                    int j2 = 0;
-                    bool j3 = false;
-                    double d1 = 0;
-                    double d2 = 0;
-                    double d3 = 0;
-                    double d4 = 0;
-                    double d5 = 0;
-                    double d6 = 0;
-                    double d7 = 0;
+                    int npackets = 0;
+                    int nchannels = 0;
+                    bool uniformtime = false;
+                    double starttime = 0;
+                    double lowmass = 0;
+                    double highmass = 0;
+                    double tic = 0;
+                    double basepeakmass = 0;
+                    double basepeakintensity = 0;
+                    double frequency = 0;
 
-                    rfw.GetScanHeaderInfoForScanNum(scan, ref j1, ref d1, ref d2, ref d3, ref d4, ref d5, ref d6, ref j2, ref j3, ref d7);
+                    rfw.GetScanHeaderInfoForScanNum(scan, ref npackets, ref starttime, ref lowmass, ref highmass, ref tic, ref basepeakmass, ref basepeakintensity, ref nchannels, ref uniformtime, ref frequency);
 
                     double rt = 0;
 
                     rfw.RTFromScanNum(scan, ref rt);
 
-                    MS1Chromatogram.Add(new RawMeat2.Pair(rt, d6));
+                    MS1Chromatogram.Add(new RawMeat2.Pair(rt, basepeakintensity));
 
                     nrow["Time"] = rt;
-                    nrow["TIC"] = d4;
+                    nrow["TIC"] = tic;
                     nrow["Spray"] = spray;
-                    nrow["Basepeak"] = d6;
+                    nrow["Basepeak"] = basepeakintensity;
 
-                    mstot += d6;
-                    mssig += d6 * d6;
+                    mstot += basepeakintensity;
+                    mssig += basepeakintensity * basepeakintensity;
 
-                    if (d6 > mshigh)
+                    if (basepeakintensity > mshigh)
                     {
-                        mshigh = d6;
+                        mshigh = basepeakintensity;
                     }
 
                     mscnt++;
 
                     bool islock = false;
 
-                    p2 = null;
-                    p3 = null;
+                    varlabels = null;
+                    varvalues = null;
 
-                    rfw.GetTrailerExtraForScanNum(scan, ref p2, ref p3, ref np);
-                    labels = (string[])p2;
-                    values = (string[])p3;
+                    rfw.GetTrailerExtraForScanNum(scan, ref varlabels, ref varvalues, ref np);
+                    labels = (string[])varlabels;
+                    values = (string[])varvalues;
 
                     if (labels != null)
                     {
@@ -668,20 +659,20 @@ namespace RawMeat2
                         getLabelIndex(labels, "Injection Time", ref ditidx);
                         getLabelIndex(labels, "FT Analyzer Message", ref fticidx);
 
-                        if ((ditidx > 0))
+                        if (ditidx > 0)
                         {
 
                             try
                             {
-                                double iti1 = Convert.ToDouble(values[ditidx]);
+                                double injtime = Convert.ToDouble(values[ditidx]);
 
                                 if (fupper.Contains("FTMS"))
                                 {
-                                    ssFTMSFull.add(iti1);
+                                    ssFTMSFull.add(injtime);
                                 }
                                 if (!fupper.Contains("FTMS"))
                                 {
-                                    ssITMSFull.add(iti1);
+                                    ssITMSFull.add(injtime);
                                 }
 
                                 // A trailer without an FT analyzer message leaves fticidx at -1
@@ -691,7 +682,7 @@ namespace RawMeat2
                                     islock = true;
                                 }
 
-                                nrow["FillTime"] = iti1;
+                                nrow["FillTime"] = injtime;
 
                             }
                             catch
@@ -711,7 +702,7 @@ namespace RawMeat2
                     }
 
                     Locks.Add(new RawMeat2.Pair(rt, islock ? 1 : 0));
-                    nrow["Lock"] = ((islock ? 1 : 0));
+                    nrow["Lock"] = islock ? 1 : 0;
                     nrow["PrevTopN"] = 0;
 
                     // ms2last holds the scan number of the previous full scan, despite its name.
@@ -742,30 +733,26 @@ namespace RawMeat2
 
                     if (filter.ToUpper().Contains("FTMS"))
                     {
-                        object pD;
-                        pD = null;
-                        rfw.GetLabelData(ref p2, ref pD, ref scan);
-                        data = (double[,])p2;
+                        object varflags = null;
+                        rfw.GetLabelData(ref varlabels, ref varflags, ref scan);
+                        data = (double[,])varlabels;
                         n = data.Length / 6;
                     }
                     else
                     {
-                        double ddt;
-                        ddt = 0.0;
+                        double peakwidth = 0.0;
 
-                        object pT;
-                        object pD;
-                        pT = null;
-                        pD = null;
+                        object varmasslist = null;
+                        object varflags = null;
                         n = 0;
-                        bool bSkipCentroiding = true;
-                        rfw.GetMassListFromScanNum(scan, null, 0, 0, 0, bSkipCentroiding, ref ddt, ref pT, ref pD, ref n);
+                        bool centroid = true;
+                        rfw.GetMassListFromScanNum(scan, null, 0, 0, 0, centroid, ref peakwidth, ref varmasslist, ref varflags, ref n);
 
                         // When the mass list is empty, data keeps the previous scan's array and n
                         // is 0, so the loops below do nothing.
                         if (n > 0)
                         {
-                            data = (double[,])pT;
+                            data = (double[,])varmasslist;
 
                         }
 
@@ -784,9 +771,9 @@ namespace RawMeat2
                         // whose m/z is below the tolerance.
                         if (Math.Abs(mz - RawFileAnalyzer.MonitorMZ) < RawFileAnalyzer.MonitorMZTol)
                         {
-                            double intiy = data[1, i];
+                            double intensity = data[1, i];
 
-                            if (intiy > 1000)
+                            if (intensity > 1000)
                             {
                                 nrow["MonitorMZ"] = mz;
                             }
@@ -806,17 +793,16 @@ namespace RawMeat2
 
                     ms2scans++;
 
-                    DataRow nrow;
-                    nrow = MS2ScanTable.NewRow();
+                    DataRow nrow = MS2ScanTable.NewRow();
 
                     nrow["Scan"] = scan;
                     nrow["Time"] = rt;
                     nrow["Spray"] = spray;
-                    p2 = null;
-                    p3 = null;
-                    rfw.GetTrailerExtraForScanNum(scan, ref p2, ref p3, ref np);
-                    values = (string[])p3;
-                    labels = (string[])p2;
+                    varlabels = null;
+                    varvalues = null;
+                    rfw.GetTrailerExtraForScanNum(scan, ref varlabels, ref varvalues, ref np);
+                    values = (string[])varvalues;
+                    labels = (string[])varlabels;
 
                     if (labels != null)
                     {
@@ -827,8 +813,7 @@ namespace RawMeat2
                         // MAXCHG are counted in the last slot, and negative charges are ignored.
                         if ((idxchg >= 0) && (!instrname.Equals("Exactive")))
                         {
-                            int icharge;
-                            icharge = icharge = Convert.ToInt32(values[idxchg]);
+                            int icharge = Convert.ToInt32(values[idxchg]);
 
                             if (icharge >= 0)
                             {
@@ -841,24 +826,24 @@ namespace RawMeat2
 
                         getLabelIndex(labels, "Injection Time", ref idxitinj);
 
-                        if ((idxitinj > 0))
+                        if (idxitinj > 0)
                         {
 
                             try
                             {
-                                double dtt = Convert.ToDouble(values[idxitinj]);
+                                double injtime = Convert.ToDouble(values[idxitinj]);
 
                                 if (fupper.Contains("FTMS"))
                                 {
-                                    ssFTMSMsn.add(dtt);
+                                    ssFTMSMsn.add(injtime);
                                 }
 
                                 if (!fupper.Contains("FTMS"))
                                 {
-                                    ssITMSMsn.add(dtt);
+                                    ssITMSMsn.add(injtime);
                                 }
 
-                                nrow["FillTime"] = dtt;
+                                nrow["FillTime"] = injtime;
                             }
                             catch
                             {
@@ -870,32 +855,29 @@ namespace RawMeat2
 
                     }
 
-                    int j4 = 0;
-                    int j5 = 0;
-                    bool j6 = false;
-                    double d8 = 0;
-                    double d9 = 0;
-                    double d10 = 0;
-                    double d11 = 0;
-                    double d12 = 0;
-                    double d13 = 0;
-                    double d14 = 0;
+                    int npackets = 0;
+                    int nchannels = 0;
+                    bool uniformtime = false;
+                    double starttime = 0;
+                    double lowmass = 0;
+                    double highmass = 0;
+                    double tic = 0;
+                    double basepeakmass = 0;
+                    double basepeakintensity = 0;
+                    double frequency = 0;
 
-                    rfw.GetScanHeaderInfoForScanNum(scan, ref j4, ref d8, ref d9, ref d10, ref d11, ref d12, ref d13, ref j5, ref j6, ref d14);
+                    rfw.GetScanHeaderInfoForScanNum(scan, ref npackets, ref starttime, ref lowmass, ref highmass, ref tic, ref basepeakmass, ref basepeakintensity, ref nchannels, ref uniformtime, ref frequency);
 
-                    MS2Chromatogram.Add(new RawMeat2.Pair(rt, d13));
-                    nrow["TIC"] = d11;
-                    nrow["Basepeak"] = d13;
+                    MS2Chromatogram.Add(new RawMeat2.Pair(rt, basepeakintensity));
+                    nrow["TIC"] = tic;
+                    nrow["Basepeak"] = basepeakintensity;
 
-                    int idx1;
-                    int idx2;
-                    int idx3;
                     // The precursor m/z is taken as the text starting 4 characters after "ms2"
                     // (skipping "ms2 "), up to "@", or up to "[" on a TSQ. If parsing fails, mz
                     // stays 0 and no MZ or precursor value is written.
-                    idx1 = filter.IndexOf("ms2");
-                    idx2 = filter.IndexOf("@");
-                    idx3 = filter.IndexOf("[");
+                    int ms2idx = filter.IndexOf("ms2");
+                    int atidx = filter.IndexOf("@");
+                    int bracketidx = filter.IndexOf("[");
 
                     double mz = 0;
 
@@ -904,14 +886,12 @@ namespace RawMeat2
 
                         if (instrname.ToUpper().Equals("TSQ"))
                         {
-                            string smass;
-                            smass = filter.Substring(idx1 + 4, idx3 - idx1 - 4);
+                            string smass = filter.Substring(ms2idx + 4, bracketidx - ms2idx - 4);
                             mz = Convert.ToDouble(smass);
                         }
                         else
                         {
-                            string smass;
-                            smass = filter.Substring(idx1 + 4, idx2 - idx1 - 4);
+                            string smass = filter.Substring(ms2idx + 4, atidx - ms2idx - 4);
                             mz = Convert.ToDouble(smass);
                         }
 
@@ -927,9 +907,7 @@ namespace RawMeat2
                         try
                         {
                             // get intensity of precursor
-                            double mi;
-
-                            mi = 0;
+                            double precintensity = 0;
 
                             for (int i = 0; i < n; i++)
                             {
@@ -943,19 +921,18 @@ namespace RawMeat2
                                 {
                                     double y = data[1, i];
 
-                                    if (y > mi)
+                                    if (y > precintensity)
                                     {
-                                        mi = y;
+                                        precintensity = y;
                                     }
                                 }
                             }
 
-                            if (mi > 0)
+                            if (precintensity > 0)
                             {
-                                double mi1;
-                                mi1 = Math.Log10(mi);
-                                PrecursorIntensity.Add(mi1);
-                                nrow["LogPrecursor"] = mi1;
+                                double logprecintensity = Math.Log10(precintensity);
+                                PrecursorIntensity.Add(logprecintensity);
+                                nrow["LogPrecursor"] = logprecintensity;
 
                             }
 
@@ -999,24 +976,24 @@ namespace RawMeat2
 
                     if (!filter.ToUpper().Contains("MS2"))
                     {
-                        int j7 = 0;
-                        int j8 = 0;
-                        bool j9 = false;
-                        double d15 = 0;
-                        double d16 = 0;
-                        double d17 = 0;
-                        double d18 = 0;
-                        double d19 = 0;
-                        double d20 = 0;
-                        double d21 = 0;
+                        int npackets = 0;
+                        int nchannels = 0;
+                        bool uniformtime = false;
+                        double starttime = 0;
+                        double lowmass = 0;
+                        double highmass = 0;
+                        double tic = 0;
+                        double basepeakmass = 0;
+                        double basepeakintensity = 0;
+                        double frequency = 0;
 
-                        rfw.GetScanHeaderInfoForScanNum(scan, ref j7, ref d15, ref d16, ref d17, ref d18, ref d19, ref d20, ref j8, ref j9, ref d21);
+                        rfw.GetScanHeaderInfoForScanNum(scan, ref npackets, ref starttime, ref lowmass, ref highmass, ref tic, ref basepeakmass, ref basepeakintensity, ref nchannels, ref uniformtime, ref frequency);
 
-                        // Bins the base peak (d20) into one of 1000 buckets of width mshigh/1001.
+                        // Bins the base peak intensity into one of 1000 buckets of width mshigh/1001.
                         // The clamp to 999 keeps the largest values, whose quotient reaches 1000,
                         // inside the array. Example: mshigh = 1001e6 gives incr = 1e6, so a base
                         // peak of 5.5e6 lands in bin 5.
-                        int h = (int)Math.Floor(d20 / incr);
+                        int h = (int)Math.Floor(basepeakintensity / incr);
                         if (h > 999)
                         {
                             h = 999;
