@@ -92,7 +92,6 @@ namespace RawMeat2
 
             chartControlChrom.CustomPoints.Clear();
             chartControlChrom.PrimaryXAxis.StripLines.Clear();
-            chartControlChrom.PrimaryXAxis.StripLines.Clear();
 
             chartControlChrom.ShowToolTips = false;
 
@@ -107,7 +106,6 @@ namespace RawMeat2
                 try
                 {
                     FileInfo fi = new FileInfo(raf.FileName);
-                    ChartSeries series = new ChartSeries(Path.GetFileNameWithoutExtension(fi.Name), ChartSeriesType.Line);
 
                     List<Pair> tics = raf.MS1Chromatogram;
 
@@ -188,7 +186,6 @@ namespace RawMeat2
 
             chartControlPlot.CustomPoints.Clear();
             chartControlPlot.PrimaryXAxis.StripLines.Clear();
-            chartControlPlot.PrimaryXAxis.StripLines.Clear();
 
             chartControlPlot.ShowToolTips = false;
 
@@ -218,7 +215,6 @@ namespace RawMeat2
                 try
                 {
                     FileInfo fi = new FileInfo(raf.FileName);
-                    ChartSeries series = new ChartSeries(Path.GetFileNameWithoutExtension(fi.Name), ChartSeriesType.Point);
 
                     DataTable dt = raf.FullScanTable;
                     // Source 2 reads the MS2 scan table; any other source reads the full scan
@@ -248,12 +244,11 @@ namespace RawMeat2
                         // row gets y = 0.
                         if (t.Equals(typeof(int)))
                         {
-                            var ss = dt.Rows[q][index_y];
-                            y = 1.0 * Convert.ToInt32(ss);
+                            y = Convert.ToInt32(dt.Rows[q][index_y]);
                         }
                         if (t.Equals(typeof(double)))
                         {
-                            y = 1.0 * Convert.ToDouble(dt.Rows[q][index_y]);
+                            y = Convert.ToDouble(dt.Rows[q][index_y]);
                         }
 
                         // Negative values are not plotted.
@@ -306,7 +301,7 @@ namespace RawMeat2
             int s = 3;//e3 is default
             if (sigfigs > 2)
                 s = (int)sigfigs;
-            chartControlPlot.PrimaryYAxis.Format = "e" + +s;
+            chartControlPlot.PrimaryYAxis.Format = "e" + s;
 
             chartControlPlot.PrimaryXAxis.GridLineType.ForeColor = Color.DarkGray;
             chartControlPlot.PrimaryYAxis.GridLineType.ForeColor = Color.DarkGray;
