@@ -38,9 +38,6 @@ namespace XDKDotNet
 		public MSFileReaderLib.MSFileReader_XRawfile Xraw = null;
 		public XRawDotNet()
 		{
-			// This first instance is created and then dropped; only the one assigned to Xraw below
-			// is used.
-			new MSFileReader_XRawfile();
 			Xraw = new MSFileReader_XRawfile();
 			m_icounter = G_ICounter++;
 		}
@@ -531,13 +528,8 @@ namespace XDKDotNet
             Xraw.IsError(ref flagError);if (flagError != 0) { Xraw.GetErrorCode(ref result); }
             return result;                            
         }
-        /// <summary>
-        /// The local varFilters is never used; the raw filter array is written straight into
-        /// objFiltersList.
-        /// </summary>
         public int GetFilters(ref object objFiltersList, ref int nArraySize)
         {
-            cvarFilters varFilters = new cvarFilters();
             try
             {
                 Xraw.GetFilters(ref objFiltersList, ref nArraySize);
@@ -1326,13 +1318,13 @@ namespace XDKDotNet
                 m_eException = e1;          return FAIL;
             }
             int flagError = -1;
-            int rezult = 1;
+            int result = 1;
             xraw4.IsError(ref flagError);
             if (flagError > 0)
             {
-                xraw4.GetErrorCode(ref rezult);
+                xraw4.GetErrorCode(ref result);
             }
-            return rezult;                          
+            return result;                          
         }
         public class cvarMassList
         {

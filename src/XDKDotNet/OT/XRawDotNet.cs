@@ -15,7 +15,7 @@ namespace XDKDotNet.OT
         /// Public initialized IXRawfile4 file object, to allow
         /// calling external functions from the MSFileReader 
         /// </summary>
-        public MSFileReaderLib.IXRawfile4 Xraw2 = (MSFileReaderLib.IXRawfile4)new MSFileReaderLib.MSFileReader_XRawfile();
+        public MSFileReaderLib.IXRawfile4 Xraw2 = new MSFileReaderLib.MSFileReader_XRawfile();
 
         /// <summary>
         /// Public object to store exception information
@@ -1045,8 +1045,6 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetFilters(ref object objFiltersList, ref int nArraySize)
         {
-            cvarFilters cvarFiltersList = new cvarFilters();
-
             // Get filters
             try
             {
@@ -1324,7 +1322,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetLabelData(ref object cLabels, ref object cFlags, ref int nScanNum)
         {
-            MSFileReaderLib.IXRawfile3 ScanMSLabels = (IXRawfile3)this.Xraw2;
+            MSFileReaderLib.IXRawfile3 ScanMSLabels = this.Xraw2;
 
             // Labels
             try
@@ -1357,7 +1355,7 @@ namespace XDKDotNet.OT
                                  ref List<byte> listFlagsSaturated, ref List<byte> listFlagsFragmented, ref List<byte> listFlagsMerged,
                                  ref List<byte> listFlagsException, ref List<byte> listFlagsReference, ref List<byte> listFlagsModified)
         {
-            IXRawfile3 ScanMSLabels = (IXRawfile3)this.Xraw2;
+            IXRawfile3 ScanMSLabels = this.Xraw2;
 
             object cLabels = null;
             object cFlags = null;
@@ -1448,7 +1446,7 @@ namespace XDKDotNet.OT
         public int GetSegmentedScanFromSegmentData(ref int nScanNum, string s_ScanFilter, int nIntensityCutOffType, int nIntensityCutOffValue, int nMaxNumberOfPeaks, bool bCentroidResult, ref double dCentroidPeakWidth, ref List<strMassList> listMassList, ref List<byte> listFlagList, ref int nArraySize, ref List<int> listSegments, ref int nNumberOfSegments, ref List<strMassRannge> listLowHighMassRange)
         {
             // get inheritence of external class object here
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
 
             // we have to convert the bing bool back to int to get it to populate properly
             int nCentroidResult = (bCentroidResult ? 1 : 0);
@@ -1581,7 +1579,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetScanEventFromScanNumber(int nScanNumber, ref string sScanEvent)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
 
             // Get scan event (e.g. show the instrument command)
             try
@@ -1634,7 +1632,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetSeqRowUserText(int nIndex, ref string sUserText)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
 
             // declare a created user text string holder
             s_UserTextString cUserTextString;
@@ -1694,7 +1692,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetTrailerExtraForScanNum2(int nScanNumber, ref List<string> listsLabels, ref List<string> listsValues, ref int nNumberElements)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
 
             // create object for brutal cast type connversion to
             // strings
@@ -1758,7 +1756,7 @@ namespace XDKDotNet.OT
         public int GetTrailerExtraForScanNum(int nScanNumber, ref object objLabels, ref object objValues, ref int nNumberElements)
         {
             // cast it accordingly on the local code
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
 
             // get it from the Thermo Fisher (inside code)
             try
@@ -1800,7 +1798,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetHighMass(ref double mzhigh)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 cInstrument.GetHighMass(ref mzhigh);
@@ -1838,7 +1836,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetLowMass(ref double mz)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 cInstrument.GetLowMass(ref mz);
@@ -1877,7 +1875,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetInstName(ref string instrument)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 cInstrument.GetInstName(ref instrument);
@@ -1915,7 +1913,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetInstrumentID(ref int instid)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 cInstrument.GetInstrumentID(ref instid);
@@ -1952,7 +1950,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetNumSpectra(ref int nspec)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 // call the object in the local version of the cInstrument
@@ -1992,7 +1990,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetNumTuneData(ref int ntunes)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 // call the object in the local version of the cInstrument
@@ -2037,7 +2035,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetStatusLogForScanNum(int scann, ref double rt, ref object labels, ref object values, ref int arraysize)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 // call the object in the local version of the cInstrument
@@ -2076,7 +2074,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetNumErrorLog(ref int nlog)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 // call the object in the local version of the cInstrument
@@ -2118,7 +2116,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetAcquisitionDate(ref string date)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 // call the object in the local version of the cInstrument
@@ -2160,7 +2158,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetInstHardwareVersion(ref string version)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 // call the object in the local version of the cInstrument
@@ -2202,7 +2200,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetInstMethod(int n, ref string method)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 // call the object in the local version of the cInstrument
@@ -2242,7 +2240,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetInstSoftwareVersion(ref string swversion)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 // call the object in the local version of the cInstrument
@@ -2281,7 +2279,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetMaxIntensity(ref int maxintensity)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 // call the object in the local version of the cInstrument
@@ -2324,7 +2322,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetTuneData(int segno, ref object vars, ref object vals, ref int size)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 // call the object in the local version of the cInstrument
@@ -2367,7 +2365,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetErrorLogItem(int n, ref double RT, ref string msg)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 // call the object in the local version of the cInstrument
@@ -2407,7 +2405,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetInstMethod1(int n, ref string method)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
             try
             {
                 // call the object in the local version of the cInstrument
@@ -2449,7 +2447,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetInstMethod2(int n, ref string method)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
 
             try
             {
@@ -2492,7 +2490,7 @@ namespace XDKDotNet.OT
         /// <returns></returns>
         public int GetInstMethod3(int n, ref string method)
         {
-            IXRawfile3 cInstrument = (IXRawfile3)this.Xraw2;
+            IXRawfile3 cInstrument = this.Xraw2;
 
             try
             {
