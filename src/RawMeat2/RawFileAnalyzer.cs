@@ -87,7 +87,7 @@ namespace RawMeat2
         double tgtcnt = 0;
 
         int[] ms2histo = null;
-        int ms2last = 0;
+        int prevfullscan = 0;
 
         string date = "";
         string hwversion = "";
@@ -527,9 +527,8 @@ namespace RawMeat2
                     isftms = true;
                 }
 
-                // Despite the MAXCHG constant, this only throttles progress reports to one every
-                // 10 scans.
-                if ((scan % MAXCHG) == 0)
+                // Progress is reported once every 10 scans.
+                if ((scan % 10) == 0)
                 {
                     OnProgress(scan + "/" + lastscan);
                 }
@@ -705,13 +704,13 @@ namespace RawMeat2
                     nrow["Lock"] = islock ? 1 : 0;
                     nrow["PrevTopN"] = 0;
 
-                    // ms2last holds the scan number of the previous full scan, despite its name.
+                    // prevfullscan holds the scan number of the previous full scan.
                     // sbin is the number of scans between two consecutive full scans. Example:
                     // full scans 100 and 111 give sbin = 10. Spacings above HISTOBINS go into the
                     // last bin, which is why ms2histo has HISTOBINS + 1 slots.
-                    if (ms2last > 0)
+                    if (prevfullscan > 0)
                     {
-                        int sbin = scan - ms2last - 1;
+                        int sbin = scan - prevfullscan - 1;
 
                         if (sbin > HISTOBINS)
                         {
@@ -725,7 +724,7 @@ namespace RawMeat2
 
                     // Only full scans update this, so the first full scan sets the reference point
                     // and adds no spacing entry.
-                    ms2last = scan;
+                    prevfullscan = scan;
 
                     /* If you have both the scan label data (like FTMS) and the
                      * line scan data (like from the ITMS) use the label data because
