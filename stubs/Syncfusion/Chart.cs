@@ -102,15 +102,10 @@ namespace Syncfusion.Windows.Forms.Chart
         {
         }
 
-        public ChartSeries(string name) : this(name, ChartSeriesType.Line)
-        {
-        }
-
-        public ChartSeries(string name, ChartSeriesType type)
+        public ChartSeries(string name)
         {
             Name = name;
             Text = name;
-            Type = type;
         }
 
         public string Name { get; set; }
